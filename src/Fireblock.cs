@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Fireblock : MonoBehaviour 
+{
+	void OnCollisionEnter (Collision hit)
+	{
+		if(hit.gameObject.tag == "Player")
+		{
+			hit.gameObject.SendMessage("GameOverBro", SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}

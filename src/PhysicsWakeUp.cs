@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[RequireComponent(typeof (Rigidbody))]
+public class PhysicsWakeUp : MonoBehaviour {
+
+	void FixedUpdate () {
+		rigidbody.WakeUp();
+	}
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class SimpleJukebox : MonoBehaviour {
+	
+	[HideInInspector]
+	public int age;
+	
+	void Awake () {
+		DontDestroyOnLoad(gameObject);
+	}
+	
+	void Update () {
+		if (Input.GetButtonDown("Mute")) {
+			if (AudioListener.volume != 0) {
+				AudioListener.volume = 0;
+			} else {
+				AudioListener.volume = .9f;
+			}
+		}
+	}
+
+	void Start () {
+		SimpleJukebox jLove;
+		GameObject oldestgameObject = gameObject;
+		int oldestAge = 99999;
+		GameObject[] jukeboxes;
+		
+		jukeboxes = GameObject.FindGameObjectsWithTag("Jukebox");
+		
+		foreach (GameObject jukeGameObject in jukeboxes) {
+			jLove = jukeGameObject.GetComponent<SimpleJukebox>();
+			if (jLove.age < oldestAge) {
+				oldestAge = jLove.age;
+				oldestgameObject = jukeGameObject;
+			}
+		}
+		
+		
+		if (oldestgameObject == gameObject) {
+			foreach (GameObject juke in jukeboxes) {
+				if (juke != gameObject) {
+					Destroy(juke);
+				}
+			}
+		}
+		
+		
+		age++;
+	}
+
+}
