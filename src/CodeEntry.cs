@@ -58,6 +58,7 @@ public class CodeEntry : MonoBehaviour
                     if(jukeboxToDestroy != null)
                     { Destroy(jukeboxToDestroy); }
                     Invoke("LoadSceneDelay", 1.5f);
+                    break;
                 }
             }
 

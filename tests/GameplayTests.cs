@@ -29,6 +29,7 @@ public class GameplayTests : Scenes
         Assert.InRange(player.transform.position.x, 2.5f, 3.5f);
         Assert.InRange(PeakOfJump(1), 4.3f, 5.2f);
         Assert.InRange(player.transform.position.y, 0.99f, 1.01f);
+        Assert.InRange(PeakOfJump(0.1f), 2.5f, 3.5f);
 
         player.FlipGravity();
         Assert.True(Physics.gravity.y > 0);
@@ -36,15 +37,6 @@ public class GameplayTests : Scenes
         Assert.InRange(player.transform.position.y, 6.99f, 7.01f);
         Press("Jump", 0.2f);
         Assert.True(player.transform.position.y < 6);
-    }
-
-    [Fact]
-    public void LettingGoOfJumpEarlyCutsItShort()
-    {
-        Player(0, 1);
-        Box(0, 0, 40, 1);
-        Run(0.2f);
-        Assert.InRange(PeakOfJump(0.1f), 2.5f, 3.5f);
     }
 
     [Fact]
@@ -267,8 +259,7 @@ public class GameplayTests : Scenes
             Assert.True(enemy.rigidbody.velocity.x >= 0 && enemy.transform.position.x > 2);
     }
 
-    static float Angle(Transform t, Vector3 to) =>
-        (float)(System.Math.Acos(System.Math.Clamp((t.rotation * Vector3.up).x * to.x + (t.rotation * Vector3.up).y * to.y, -1, 1)) * 180 / System.Math.PI);
+    static float Angle(Transform t, Vector3 to) => Vector3.Distance(t.rotation * Vector3.up, to.normalized) * 57.3f;
 
     [Fact]
     public void SeekerTurnsTowardThePlayerAndIsHeldToItsSpeed()
@@ -280,9 +271,9 @@ public class GameplayTests : Scenes
         seeker.turnSpeed = 90;
         seeker.playerObject = Obj("Untagged", 0, 100);
         Run(0.1f);
-        Assert.InRange(Angle(seeker.transform, Vector3.up), 79, 81.5f);
+        Assert.InRange(Angle(seeker.transform, Vector3.right), 8.5f, 10.5f);
         Run(1.5f);
-        Assert.True(Angle(seeker.transform, (seeker.playerObject.transform.position - seeker.transform.position).normalized) < 1);
+        Assert.True(Angle(seeker.transform, seeker.playerObject.transform.position - seeker.transform.position) < 1);
         Assert.Equal(3, Vector3.Magnitude(seeker.rigidbody.velocity), 3);
     }
 

@@ -38,6 +38,7 @@ namespace UnityEngine
             typed = null; quit = false; pendingLoad = null; time = realTime = 0;
             Time.timeScale = 1; Time.timeSinceLevelLoad = 0; Time.deltaTime = 0;
             AudioListener.volume = 1;
+            Screen.fullScreen = false;
             Application.loadedLevel = 0; Application.loadedLevelName = string.Empty;
         }
 
