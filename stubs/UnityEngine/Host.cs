@@ -51,6 +51,15 @@ namespace UnityEngine
             return go;
         }
 
+        // The scene's components of one type, for a host that shows what a player sees.
+        public static List<T> InScene<T>() where T : Component
+        {
+            var list = new List<T>();
+            foreach (GameObject o in objects)
+                if (o.inScene && o.GetComponent<T>() is T c) list.Add(c);
+            return list;
+        }
+
         // Loads a registered scene at once.
         public static void Load(string name)
         {
