@@ -56,7 +56,9 @@ namespace UnityEngine
         {
             var list = new List<T>();
             foreach (GameObject o in objects)
-                if (o.inScene && o.GetComponent<T>() is T c) list.Add(c);
+                if (o.inScene)
+                    foreach (Component c in o.components)
+                        if (c is T t) list.Add(t);
             return list;
         }
 
@@ -78,7 +80,7 @@ namespace UnityEngine
             Time.deltaTime = dt;
             realTime += frameTime;
             AwakeAll();
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in InScene<MonoBehaviour>())
                 if (b.awoken && !b.started && !b.destroyed)
                 {
                     b.started = true;
@@ -101,25 +103,15 @@ namespace UnityEngine
             Input.lastKeys.Clear(); Input.lastKeys.UnionWith(keys);
         }
 
-        static List<MonoBehaviour> Behaviours()
-        {
-            var list = new List<MonoBehaviour>();
-            foreach (GameObject o in objects)
-                if (o.inScene)
-                    foreach (Component c in o.components)
-                        if (c is MonoBehaviour b) list.Add(b);
-            return list;
-        }
-
         static void Each(string message)
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in InScene<MonoBehaviour>())
                 if (b.started && !b.destroyed) Call(b, message, null);
         }
 
         static void AwakeAll()
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in InScene<MonoBehaviour>())
                 if (!b.awoken && !b.destroyed)
                 {
                     b.awoken = true;

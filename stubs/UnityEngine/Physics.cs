@@ -15,7 +15,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
         {
             direction = direction.normalized;
-            foreach (Collider c in Colliders())
+            foreach (Collider c in Host.InScene<Collider>())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || Contains(c, origin)) continue;
                 float hit = Hit(c, origin, direction);
@@ -30,19 +30,9 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        static List<Collider> Colliders()
-        {
-            var list = new List<Collider>();
-            foreach (GameObject o in Host.objects)
-                if (o.inScene)
-                    foreach (Component c in o.components)
-                        if (c is Collider collider && !c.destroyed) list.Add(collider);
-            return list;
-        }
-
         internal static void Step(float dt)
         {
-            List<Collider> colliders = Colliders();
+            List<Collider> colliders = Host.InScene<Collider>();
             foreach (GameObject o in Host.objects.ToArray())
             {
                 Rigidbody body = o.inScene ? o.rigidbody : null;
