@@ -168,7 +168,7 @@ namespace UnityEngine
                 var timer = timers[next];
                 timers.RemoveAt(next);
                 if (timer.destroy != null) doomed.Add(timer.destroy);
-                else if (!timer.target.destroyed && !timer.target.go.destroyed) Call(timer.target, timer.method, null);
+                else if (!timer.target.destroyed) Call(timer.target, timer.method, null);
             }
         }
 
