@@ -71,7 +71,7 @@ public class GameplayTests : Scenes
     [Fact]
     public void DeathSpawnsItsEffectOnceAndRestartsTheLevel()
     {
-        Scene("Level", () => Level());
+        Scene("Level", () => Level().firstShinyDelay = 100);
         Host.Load("Level");
         Run(0.1f);
         player.GameOverBro();

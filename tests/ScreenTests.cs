@@ -66,9 +66,9 @@ public class ScreenTests : Scenes
         box.finishMessageTarget = calls.gameObject;
         box.finishSendMessage = "ConversationFinished";
         Run(0.02f);
-        box.StartNewDialogue(Tree("The quick brown fox jumps over the lazy dog again.>1", "Pick>2,3,4>A,B,C", "A>5", "B>5", "C>5", "finish"));
+        box.StartNewDialogue(Tree("The quick brown fox jumps over the old dog again.>1", "Pick>2,3,4>A,B,C", "A>5", "B>5", "C>5", "finish"));
         Run(3.5f);
-        Assert.Equal("The quick brown fox jumps over the \nlazy dog again.", box.dialogueObjects.dialogueText.text);
+        Assert.Equal("The quick brown fox jumps over the old \ndog again.", box.dialogueObjects.dialogueText.text);
         Assert.True(box.dialogueObjects.arrowObject.renderer.enabled);
         Assert.Equal(-5, Y("Box"));
         Press("Jump");

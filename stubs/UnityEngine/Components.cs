@@ -42,7 +42,7 @@ namespace UnityEngine
                 TextMesh text = GetComponent<TextMesh>();
                 if (text != null)
                     foreach (string line in text.text.Split('\n'))
-                        width = Math.Max(width, line.Length);
+                        width = Math.Max(width, line.TrimEnd(' ').Length);
                 return new Bounds { size = new Vector3(width, text != null ? 1 : 0, 0) };
             }
         }

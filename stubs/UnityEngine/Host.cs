@@ -167,7 +167,7 @@ namespace UnityEngine
                 if (next < 0) return;
                 var timer = timers[next];
                 timers.RemoveAt(next);
-                if (timer.destroy != null) doomed.Add(timer.destroy);
+                if ((object)timer.destroy != null) doomed.Add(timer.destroy);
                 else if (!timer.target.destroyed) Call(timer.target, timer.method, null);
             }
         }
@@ -186,7 +186,7 @@ namespace UnityEngine
                     c.go.components.Remove(c);
                 }
             }
-            timers.RemoveAll(t => t.target != null && t.target.destroyed);
+            timers.RemoveAll(t => (object)t.target != null && t.target.destroyed);
         }
 
         static void DestroyTree(GameObject go)
@@ -206,7 +206,7 @@ namespace UnityEngine
             foreach (GameObject o in objects.ToArray())
                 if (o.transform.parent == null && !o.prefab && !o.keep) DestroyTree(o);
             doomed.Clear();
-            timers.RemoveAll(t => t.target != null ? t.target.destroyed : t.destroy.destroyed);
+            timers.RemoveAll(t => (object)t.target != null ? t.target.destroyed : t.destroy.destroyed);
             Time.timeSinceLevelLoad = 0;
             Application.loadedLevel = index;
             Application.loadedLevelName = scenes[index].name;
