@@ -43,7 +43,7 @@ public class PauseMenu : MonoBehaviour {
 					}
 					timeUntilNextMenuSelectionWhileHoldingButton = timeBetweenMenuSelectionsWhileHoldingButton;
 				} else if (holdingButton) {
-					timeUntilNextMenuSelectionWhileHoldingButton -= Time.deltaTime;
+					timeUntilNextMenuSelectionWhileHoldingButton -= Time.unscaledDeltaTime;
 				}
 			} else if (Input.GetAxisRaw("Vertical") == -1) {
 				if (!holdingButton) {
@@ -61,7 +61,7 @@ public class PauseMenu : MonoBehaviour {
 					}
 					timeUntilNextMenuSelectionWhileHoldingButton = timeBetweenMenuSelectionsWhileHoldingButton;
 				} else if (holdingButton) {
-					timeUntilNextMenuSelectionWhileHoldingButton -= Time.deltaTime;
+					timeUntilNextMenuSelectionWhileHoldingButton -= Time.unscaledDeltaTime;
 				}
 			}else if (Input.GetButtonDown("Jump")) {
 				ResetButtonHold();

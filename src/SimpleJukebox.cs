@@ -22,14 +22,14 @@ public class SimpleJukebox : MonoBehaviour {
 	void Start () {
 		SimpleJukebox jLove;
 		GameObject oldestgameObject = gameObject;
-		int oldestAge = 99999;
+		int oldestAge = 0;
 		GameObject[] jukeboxes;
 		
 		jukeboxes = GameObject.FindGameObjectsWithTag("Jukebox");
 		
 		foreach (GameObject jukeGameObject in jukeboxes) {
 			jLove = jukeGameObject.GetComponent<SimpleJukebox>();
-			if (jLove.age < oldestAge) {
+			if (jLove.age > oldestAge) {
 				oldestAge = jLove.age;
 				oldestgameObject = jukeGameObject;
 			}
@@ -42,6 +42,8 @@ public class SimpleJukebox : MonoBehaviour {
 					Destroy(juke);
 				}
 			}
+		} else {
+			Destroy(gameObject);
 		}
 		
 		

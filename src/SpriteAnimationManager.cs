@@ -74,6 +74,11 @@ public class SpriteAnimationManager : MonoBehaviour {
 		for (int i = 0; i < animations.Length; i++) {
 			animationNames.Add(animations[i].name, i);
 		}
+		
+		currAnim = animations[0];
+		currFrame = 0;
+		isPlaying = false;
+		currAnimNum = -1;
 	}
 	
 	void Start() {
@@ -94,23 +99,18 @@ public class SpriteAnimationManager : MonoBehaviour {
 			Debug.Log("Division by zero! You must have at least 1 X and 1 Y frame.");
 		}
 		
-		currAnim = animations[0];
-		currFrame = 0;
 		framePositions = new Vector2[framesX * framesY];
 		
 		int frameNumber = 0;
 		
-		for (float currentFrameY = 1f - tileIncrementY; currentFrameY >= 0; currentFrameY -= tileIncrementY) {
-			for (float currentFrameX = 0; currentFrameX < xPercentUsed; currentFrameX += tileIncrementX) {
-				framePositions[frameNumber] = new Vector2(currentFrameX + manualXOffsetFix, currentFrameY);
+		for (int currentFrameY = framesY - 1; currentFrameY >= 0; currentFrameY--) {
+			for (int currentFrameX = 0; currentFrameX < framesX; currentFrameX++) {
+				framePositions[frameNumber] = new Vector2(currentFrameX * tileIncrementX + manualXOffsetFix, currentFrameY * tileIncrementY);
                 frameNumber++;
 			}
 		}
 		
 		renderer.material.mainTextureScale = new Vector2(1f/framesXfloat, 1f/framesYfloat);
-		isPlaying = false;
-        currAnimNum = -1;
-	
 	}
 	
 	void Update() {

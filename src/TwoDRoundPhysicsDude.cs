@@ -198,6 +198,7 @@ public class TwoDRoundPhysicsDude : MonoBehaviour //Creates a new class, hence t
 			Destroy(trail);
 			Destroy(sparksManager);
 			Destroy(sphere);
+			frameVelocity = Vector3.zero;
 			state = PlayerState.Dead;
 		}
 	}

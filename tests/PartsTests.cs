@@ -16,7 +16,7 @@ public class PartsTests : Scenes
     }
 
     [Fact]
-    public void YoungestJukeboxLivesThroughLoadsAndMuteToggles()
+    public void OldestJukeboxLivesThroughLoadsAndMuteToggles()
     {
         Scene("S");
         SimpleJukebox old = Add<SimpleJukebox>("Jukebox");
@@ -25,8 +25,9 @@ public class PartsTests : Scenes
         SimpleJukebox young = Add<SimpleJukebox>("Jukebox");
         Assert.False(old == null);
         Run(0.02f);
-        Assert.True(old == null);
-        Object.Destroy(young.gameObject);
+        Assert.True(young == null);
+        Assert.False(old == null);
+        Object.Destroy(old.gameObject);
         Run(0.02f);
         Add<MuteControls>();
         AudioListener.volume = 0.5f;
@@ -43,12 +44,12 @@ public class PartsTests : Scenes
         MeshRenderer renderer = Add<MeshRenderer>();
         renderer.material.mainTexture = new Texture { width = 64, height = 64 };
         SpriteAnimationManager sprite = renderer.gameObject.AddComponent<SpriteAnimationManager>();
-        sprite.framesX = 2;
+        sprite.framesX = 12;
         sprite.framesY = 2;
         sprite.animations = new SpriteAnimationManager.SpriteAnimation[]
             { new("loop", 0, 3, 11, true), new("rev", 0, 3, 11, true, false, true), new("pong", 1, 3, 11, true, true), new("once", 0, 2, 11, false) };
         Run(0.02f);
-        Assert.Equal(new Vector2(0.5f, 0.5f), renderer.material.mainTextureScale);
+        Assert.Equal(new Vector2(1 / 12f, 0.5f), renderer.material.mainTextureScale);
         foreach (var (name, frames) in new[] { ("loop", "12301"), ("rev", "21032"), ("pong", "23212"), ("once", "122") })
         {
             sprite.Play(name);
@@ -61,7 +62,7 @@ public class PartsTests : Scenes
             Assert.Equal(frames, seen);
         }
         Assert.False(sprite.IsPlaying());
-        Assert.Equal(new Vector2(0, 0), renderer.material.mainTextureOffset);
+        Assert.Equal(new Vector2(1 / 6f, 0.5f), renderer.material.mainTextureOffset);
         PlaySpriteAuto auto = renderer.gameObject.AddComponent<PlaySpriteAuto>();
         auto.sprite = sprite;
         auto.autoAnimationName = "once";

@@ -297,10 +297,9 @@ public class ScreenTests : Scenes
         Run(0.04f);
         Assert.Equal("B", Application.loadedLevelName);
 
-        SpriteAnimationManager sprite = Sprite(new("blinkin", 0, 1, 11, false), new("blinkout", 2, 3, 11, false));
-        SceneTransitionBlink blink = sprite.gameObject.AddComponent<SceneTransitionBlink>();
+        SceneTransitionBlink blink = Add<SceneTransitionBlink>();
+        SpriteAnimationManager sprite = blink.sprite = Sprite(new("blinkin", 0, 1, 11, false), new("blinkout", 2, 3, 11, false));
         blink.blink = SceneTransitionBlink.Blink.BlinkOut;
-        blink.sprite = sprite;
         blink.transitionTime = 0.5f;
         SceneTransitionObjectFade[] fades = { Add<MeshRenderer>().gameObject.AddComponent<SceneTransitionObjectFade>(), Add<MeshRenderer>().gameObject.AddComponent<SceneTransitionObjectFade>() };
         fades[1].fade = SceneTransitionObjectFade.Fade.FadeOut;
@@ -308,9 +307,9 @@ public class ScreenTests : Scenes
         Run(0.02f);
         Assert.Equal(2, sprite.CurrentFrame());
         Run(0.46f);
-        Assert.False(sprite == null);
+        Assert.False(blink == null);
         Run(0.04f);
-        Assert.True(sprite == null);
+        Assert.True(blink == null);
         Assert.InRange(fades[0].renderer.material.color.a, 0.45f, 0.5f);
         Run(0.5f);
         Assert.Equal(0, fades[0].renderer.material.color.a, 3);

@@ -78,6 +78,7 @@ namespace UnityEngine
         {
             float dt = frameTime * Time.timeScale;
             Time.deltaTime = dt;
+            Time.unscaledDeltaTime = frameTime;
             realTime += frameTime;
             AwakeAll();
             foreach (MonoBehaviour b in InScene<MonoBehaviour>())
