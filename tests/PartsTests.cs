@@ -41,13 +41,9 @@ public class PartsTests : Scenes
     [Fact]
     public void SpriteSheetLoopsStopsReversesAndPingPongs()
     {
-        MeshRenderer renderer = Add<MeshRenderer>();
-        renderer.material.mainTexture = new Texture { width = 64, height = 64 };
-        SpriteAnimationManager sprite = renderer.gameObject.AddComponent<SpriteAnimationManager>();
+        SpriteAnimationManager sprite = Sprite(new("loop", 0, 3, 11, true), new("rev", 0, 3, 11, true, false, true), new("pong", 1, 3, 11, true, true), new("once", 0, 2, 11, false));
         sprite.framesX = 12;
-        sprite.framesY = 2;
-        sprite.animations = new SpriteAnimationManager.SpriteAnimation[]
-            { new("loop", 0, 3, 11, true), new("rev", 0, 3, 11, true, false, true), new("pong", 1, 3, 11, true, true), new("once", 0, 2, 11, false) };
+        Renderer renderer = sprite.renderer;
         Run(0.02f);
         Assert.Equal(new Vector2(1 / 12f, 0.5f), renderer.material.mainTextureScale);
         foreach (var (name, frames) in new[] { ("loop", "12301"), ("rev", "21032"), ("pong", "23212"), ("once", "122") })

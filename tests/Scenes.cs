@@ -168,6 +168,17 @@ public abstract class Scenes
         return tree;
     }
 
+    protected static SpriteAnimationManager Sprite(params SpriteAnimationManager.SpriteAnimation[] animations)
+    {
+        MeshRenderer renderer = Add<MeshRenderer>("Sprite");
+        renderer.material.mainTexture = new Texture { width = 64, height = 64 };
+        SpriteAnimationManager sprite = renderer.gameObject.AddComponent<SpriteAnimationManager>();
+        sprite.framesX = 2;
+        sprite.framesY = 2;
+        sprite.animations = animations;
+        return sprite;
+    }
+
     protected static DialogueBox DialogueBox()
     {
         DialogueBox box = Add<DialogueBox>();

@@ -272,17 +272,6 @@ public class ScreenTests : Scenes
         else Assert.True(Host.quit);
     }
 
-    static SpriteAnimationManager Sprite(params SpriteAnimationManager.SpriteAnimation[] animations)
-    {
-        MeshRenderer renderer = Add<MeshRenderer>("Sprite");
-        renderer.material.mainTexture = new Texture { width = 64, height = 64 };
-        SpriteAnimationManager sprite = renderer.gameObject.AddComponent<SpriteAnimationManager>();
-        sprite.framesX = 2;
-        sprite.framesY = 2;
-        sprite.animations = animations;
-        return sprite;
-    }
-
     [Fact]
     public void TransitionsAppearBlinkFadeAndLoad()
     {
