@@ -20,7 +20,7 @@ public class SimpleJukebox : MonoBehaviour {
 	}
 
 	void Start () {
-		SimpleJukebox jLove;
+		SimpleJukebox jukebox;
 		GameObject oldestgameObject = gameObject;
 		int oldestAge = 0;
 		GameObject[] jukeboxes;
@@ -28,9 +28,9 @@ public class SimpleJukebox : MonoBehaviour {
 		jukeboxes = GameObject.FindGameObjectsWithTag("Jukebox");
 		
 		foreach (GameObject jukeGameObject in jukeboxes) {
-			jLove = jukeGameObject.GetComponent<SimpleJukebox>();
-			if (jLove.age > oldestAge) {
-				oldestAge = jLove.age;
+			jukebox = jukeGameObject.GetComponent<SimpleJukebox>();
+			if (jukebox.age > oldestAge) {
+				oldestAge = jukebox.age;
 				oldestgameObject = jukeGameObject;
 			}
 		}
