@@ -33,12 +33,11 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             List<Collider> colliders = Host.InScene<Collider>();
-            foreach (GameObject o in Host.objects.ToArray())
+            foreach (Rigidbody body in Host.InScene<Rigidbody>())
             {
-                Rigidbody body = o.inScene ? o.rigidbody : null;
-                if (body == null || body.asleep) continue;
+                if (body.asleep) continue;
                 if (body.useGravity) body.velocity += gravity * dt;
-                o.transform.position += body.velocity * dt;
+                body.transform.position += body.velocity * dt;
             }
 
             foreach (Collider a in colliders)
